@@ -249,14 +249,10 @@ namespace BXPPSCOM {
         void UserQueryCreateOrUpdate(string name, string sql, string queryCategoryName,
             bool overwriteIfExists);
 
-        /// <summary>
-        /// This DispId 50 is also given to WorkCentersQueryByCodes above, and DispId 51 below is
-        /// also used above. Any new member needs a value not already taken.
-        /// </summary>
-        [DispId(50)]
+        [DispId(70)]
         void LicensingInitialize();
 
-        [DispId(51)]
+        [DispId(71)]
         string LicensingGetHardwareKeyForMachine();
 
         [DispId(52)]
