@@ -3,11 +3,12 @@
 # With a database name as argument, also creates that database from db/schema.sql if it does not exist.
 set -e
 cd "$(dirname "$0")"
-if ! command -v pg_ctlcluster >/dev/null || [ -z "$(ls /usr/lib/postgresql 2>/dev/null)" ]; then
+server() { ls /usr/lib/postgresql/*/bin/postgres 2>/dev/null | sort -V | tail -n 1; }
+if [ -z "$(server)" ] || ! command -v pg_ctlcluster >/dev/null; then
     apt-get update -qq
     DEBIAN_FRONTEND=noninteractive apt-get install -y -qq postgresql >/dev/null
 fi
-version=$(ls /usr/lib/postgresql | sort -n | tail -n 1)
+version=$(basename "$(dirname "$(dirname "$(server)")")")
 if [ -z "$(pg_lsclusters -h | awk -v v="$version" '$1 == v')" ]; then
     pg_createcluster "$version" main >/dev/null
 fi
