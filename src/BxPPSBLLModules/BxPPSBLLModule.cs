@@ -471,16 +471,7 @@ namespace BxPPSBLLModules
         public BxPPSDataSet.PDCBookingRow PDCBookingInitializeDataRow(BxDBConnectionParams p, BxPPSDataSet.ResourceAllocationRow alloc,
             BxPPSDataSet.ProductionOrders_LinesRow prodOrderLine)
         {
-            BxPPSDataSet.PDCBookingDataTable table = BxPPSDataSet.Me.NewPDCBookingDataTable();
-            BxPPSDataSet.PDCBookingRow row = table.NewPDCBookingRow();
-            row.ResourceAllocationCode = alloc.Code;
-            row.WorkCenterCode = alloc.WorkCenterCode;
-            row.ProductionOrderOperationID = prodOrderLine.BxID;
-            row.DocEntry = prodOrderLine.DocEntry;
-            row.PostingDate = DateTime.Now;
-            row.Processed = "N";
-            table.AddPDCBookingRow(row);
-            return row;
+            return PDCBookingInitialize(alloc.Code, alloc.WorkCenterCode, prodOrderLine.BxID, prodOrderLine.DocEntry);
         }
 
         /// <summary>
@@ -488,14 +479,22 @@ namespace BxPPSBLLModules
         /// </summary>
         private BxPPSDataSet.PDCBookingRow PDCBookingInitializeFrom(BxPPSDataSet.PDCBookingRow booking, PostingCode postingCode)
         {
-            BxPPSDataSet.PDCBookingDataTable table = BxPPSDataSet.Me.NewPDCBookingDataTable();
-            BxPPSDataSet.PDCBookingRow row = table.NewPDCBookingRow();
+            BxPPSDataSet.PDCBookingRow row = PDCBookingInitialize(booking.ResourceAllocationCode, booking.WorkCenterCode,
+                booking.ProductionOrderOperationID, booking.DocEntry);
             row.PostingCode = (int)postingCode;
             row.EmployeeID = booking.EmployeeID;
-            row.WorkCenterCode = booking.WorkCenterCode;
-            row.ProductionOrderOperationID = booking.ProductionOrderOperationID;
-            row.ResourceAllocationCode = booking.ResourceAllocationCode;
-            row.DocEntry = booking.DocEntry;
+            return row;
+        }
+
+        private BxPPSDataSet.PDCBookingRow PDCBookingInitialize(String allocationCode, String workCenterCode, String operationID,
+            Int32 docEntry)
+        {
+            BxPPSDataSet.PDCBookingDataTable table = BxPPSDataSet.Me.NewPDCBookingDataTable();
+            BxPPSDataSet.PDCBookingRow row = table.NewPDCBookingRow();
+            row.ResourceAllocationCode = allocationCode;
+            row.WorkCenterCode = workCenterCode;
+            row.ProductionOrderOperationID = operationID;
+            row.DocEntry = docEntry;
             row.PostingDate = DateTime.Now;
             row.Processed = "N";
             table.AddPDCBookingRow(row);

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace CrystalDecisions.Shared
 {
-    public enum PaperOrientation { DefaultPaperOrientation, Portrait, Landscape }
+    public enum PaperOrientation { Portrait }
 
     public class ParameterDiscreteValue
     {
