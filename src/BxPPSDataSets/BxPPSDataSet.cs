@@ -92,8 +92,8 @@ namespace BxPPSDataSets
         public class ResourceAllocationRow : BxTypedRow
         {
             public ResourceAllocationRow(DataRowBuilder builder) : base(builder) { }
-            public String Code { get { return Get<String>("Code"); } set { Set("Code", value); } }
-            public String WorkCenterCode { get { return Get<String>("WorkCenterCode"); } set { Set("WorkCenterCode", value); } }
+            public String Code { get { return Get<String>("Code"); } }
+            public String WorkCenterCode { get { return Get<String>("WorkCenterCode"); } }
         }
 
         public class ProductionOrdersDataTable : BxTypedTable<ProductionOrdersRow>
@@ -115,8 +115,8 @@ namespace BxPPSDataSets
         public class ProductionOrders_LinesRow : BxTypedRow
         {
             public ProductionOrders_LinesRow(DataRowBuilder builder) : base(builder) { }
-            public Int32 DocEntry { get { return Get<Int32>("DocEntry"); } set { Set("DocEntry", value); } }
-            public String BxID { get { return Get<String>("BxID"); } set { Set("BxID", value); } }
+            public Int32 DocEntry { get { return Get<Int32>("DocEntry"); } }
+            public String BxID { get { return Get<String>("BxID"); } }
         }
 
         public class ProductionOrderOperationDataTable : BxTypedTable<ProductionOrderOperationRow>
@@ -153,8 +153,8 @@ namespace BxPPSDataSets
         public class ProductionOrderOperationParametersRow : BxTypedRow
         {
             public ProductionOrderOperationParametersRow(DataRowBuilder builder) : base(builder) { }
-            public Int32 PostingCode { get { return Get<Int32>("PostingCode"); } set { Set("PostingCode", value); } }
-            public Boolean QualityAssurance { get { return Get<Boolean>("QualityAssurance"); } set { Set("QualityAssurance", value); } }
+            public Int32 PostingCode { get { return Get<Int32>("PostingCode"); } }
+            public Boolean QualityAssurance { get { return Get<Boolean>("QualityAssurance"); } }
         }
 
         public class ManufacturingOperationDataTable : BxTypedTable<ManufacturingOperationRow>
@@ -181,7 +181,7 @@ namespace BxPPSDataSets
         public class ManufacturingOperationParametersRow : BxTypedRow
         {
             public ManufacturingOperationParametersRow(DataRowBuilder builder) : base(builder) { }
-            public Boolean QualityAssurance { get { return Get<Boolean>("QualityAssurance"); } set { Set("QualityAssurance", value); } }
+            public Boolean QualityAssurance { get { return Get<Boolean>("QualityAssurance"); } }
         }
 
         public class OperationParameterTypesDataTable : BxTypedTable<OperationParameterTypesRow>
@@ -192,8 +192,8 @@ namespace BxPPSDataSets
         public class OperationParameterTypesRow : BxTypedRow
         {
             public OperationParameterTypesRow(DataRowBuilder builder) : base(builder) { }
-            public String Code { get { return Get<String>("Code"); } set { Set("Code", value); } }
-            public String ValueList { get { return Get<String>("ValueList"); } set { Set("ValueList", value); } }
+            public String Code { get { return Get<String>("Code"); } }
+            public String ValueList { get { return Get<String>("ValueList"); } }
         }
 
         public class EmployeesDataTable : BxTypedTable<EmployeesRow>
