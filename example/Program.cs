@@ -34,16 +34,18 @@ public static class Program
     }
 
     /// <summary>
-    /// Calls the member of that name that takes as many arguments as given (out values are not given).
+    /// Calls the interface member of that name, as a script's call by name reaches one member only (out values are not
+    /// given).
     /// </summary>
     private static void Call(BXPPSPDCCOM com, String name, String[] given)
     {
-        MethodInfo method = typeof(BXPPSPDCCOM).GetMethods().FirstOrDefault(
-            m => m.Name == name && m.GetParameters().Count(p => !p.IsOut) == given.Length);
+        MethodInfo method = typeof(IBXPPSPDCCOM).GetMethods().FirstOrDefault(m => m.Name == name);
         if (method == null)
-            throw new Exception("no member " + name + " that takes " + given.Length + " arguments");
-
+            throw new Exception("no member " + name);
         ParameterInfo[] parameters = method.GetParameters();
+        if (parameters.Count(p => !p.IsOut) != given.Length)
+            throw new Exception(name + " takes " + parameters.Count(p => !p.IsOut) + " arguments, not " + given.Length);
+
         Object[] values = new Object[parameters.Length];
         int next = 0;
         for (int i = 0; i < parameters.Length; i++)
