@@ -64,11 +64,6 @@ namespace BXPPSCOM {
         string PostingCodesGetAllowed(string lastBookingRowXML,
                                         double setupTimeInSeconds, double teardownTimeInSeconds);
 
-        /// <summary>
-        /// This two-argument form shares its name with the three-argument member at DispId 62. That
-        /// goes against the no-overloading note above, so scripts calling by name may not reach the
-        /// form they expect.
-        /// </summary>
         [DispId(10)]
         string PDCBookingGetLastForWorkCenter(string workCenterCode, string prodOrderOperationID);
 
@@ -308,7 +303,7 @@ namespace BXPPSCOM {
             out string message, out string pdcBookingCode, bool processNow);
 
         [DispId(62)]
-        string PDCBookingGetLastForWorkCenter(string workCenterCode, string prodOrderOperationID, int employeeID);
+        string PDCBookingGetLastForWorkCenterAndEmployee(string workCenterCode, string prodOrderOperationID, int employeeID);
 
         /// <summary>
         /// Each Static variant repeats the licence member above it and adds staticChecker as its

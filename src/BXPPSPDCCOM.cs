@@ -886,7 +886,7 @@ namespace BXPPSCOM
 
 
 
-        public String PDCBookingGetLastForWorkCenter(String workCenterCode, String prodOrderOperationID, int employeeID)
+        public String PDCBookingGetLastForWorkCenterAndEmployee(String workCenterCode, String prodOrderOperationID, int employeeID)
         {
 
             try

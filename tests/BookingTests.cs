@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using BXPPSCOM;
 using Xunit;
 using static BXPPSCOM.Tests.TestDatabase;
@@ -171,8 +172,10 @@ namespace BXPPSCOM.Tests
             Assert.Equal(other + "," + startJob + "," + setup, Column(com.PDCBookingsQuery("\"Processed\" = 'Y'", "\"Code\" DESC"), "Code"));
             Assert.Equal("0000000001,0000000002,0000000003,0000000004", Column(com.PDCBookingsQuery("", ""), "Code"));
             Assert.Equal("0000000004", Column(com.PDCBookingGetLastForWorkCenter("WC1", "OP100-10"), "Code"));
-            Assert.Equal("0000000004", Column(com.PDCBookingGetLastForWorkCenter("WC1", "OP100-10", 7), "Code"));
-            Assert.Equal("", com.PDCBookingGetLastForWorkCenter("WC1", "OP100-10", 8));
+            Assert.Equal("0000000004", Column(com.PDCBookingGetLastForWorkCenterAndEmployee("WC1", "OP100-10", 7), "Code"));
+            Assert.Equal("", com.PDCBookingGetLastForWorkCenterAndEmployee("WC1", "OP100-10", 8));
+            // A script reaches a member by its name alone, so no two members of the interface share one.
+            Assert.Equal(typeof(IBXPPSPDCCOM).GetMethods().Length, typeof(IBXPPSPDCCOM).GetMethods().Select(m => m.Name).Distinct().Count());
             Assert.Equal("0000000004," + startJob, Column(com.PDCBookingsQueryLastPDCBookingsByEmployeeID(7, 2), "Code"));
             Assert.Equal(startJob, Column(com.PDCBookingsQueryOpenJobsByEmployeeID(7), "Code"));
         }
