@@ -1107,7 +1107,7 @@ namespace BXPPSCOM
                     }
 
                     PrintThreadRunner runner = new PrintThreadRunner(rpt, 1, this);
-                    Thread t = new Thread(runner.Work);
+                    Thread t = new Thread(() => { try { runner.Work(); } catch (Exception) { } });  // Work has logged it
                     t.CurrentUICulture = Thread.CurrentThread.CurrentUICulture;
                     t.Start();
                     

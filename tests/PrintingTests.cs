@@ -30,6 +30,8 @@ namespace BXPPSCOM.Tests
                 + "</BxPPSDataSetModel>");
             String printer = Path.Combine(dir, "printer.txt");
 
+            // No such printer: the print thread's failure must not end the process; the print after it still comes out.
+            Assert.Equal("", com.PrintLabelBasedOnBooking(Report("BookingCode", "LabelCount"), Path.Combine(dir, "none", "printer.txt"), code, 1));
             Assert.Equal("", com.PrintLabelBasedOnBooking(Report("BookingCode", "LabelCount"), printer, code, 3));
             for (int i = 0; i < 100 && !(File.Exists(printer) && File.ReadAllText(printer).Contains("Code=3;")); i++)
                 Thread.Sleep(100);
