@@ -1037,9 +1037,10 @@ namespace BXPPSCOM
 
         public String PrintLabelBasedOnBooking(String reportFilename, String printerName, String pdcBookingCode, Int32 labelCount)
         {
+            CrystalDecisions.CrystalReports.Engine.ReportDocument rpt = null;
             try
             {
-                CrystalDecisions.CrystalReports.Engine.ReportDocument rpt = new CrystalDecisions.CrystalReports.Engine.ReportDocument();
+                rpt = new CrystalDecisions.CrystalReports.Engine.ReportDocument();
                 rpt.Load(reportFilename);
 
                 rpt.PrintOptions.PrinterName = printerName;
@@ -1115,18 +1116,22 @@ namespace BXPPSCOM
                 }
                 catch (Exception ex)
                 {
+                    rpt.Close();
                     UnfoldExceptionTextAndLog(ex);
                     return "Print Error: " + ex.Message;
                 }
             }
             catch (Exception ex)
             {
+                if (rpt != null)
+                    rpt.Close();
                 throw new Exception(UnfoldExceptionTextAndLog(ex));
             }
         }
 
         public String PrintReportWithParameters(String reportFilename, String printerName, Int32 copyNumber, String[] reportParameters)
         {
+            CrystalDecisions.CrystalReports.Engine.ReportDocument rpt = null;
             try
             {
                 // Change array to dictionary
@@ -1137,7 +1142,7 @@ namespace BXPPSCOM
                 }
               
                 // Load Report
-                CrystalDecisions.CrystalReports.Engine.ReportDocument rpt = new CrystalDecisions.CrystalReports.Engine.ReportDocument();
+                rpt = new CrystalDecisions.CrystalReports.Engine.ReportDocument();
                 rpt.Load(reportFilename);
 
                 rpt.PrintOptions.PrinterName = printerName;
@@ -1183,12 +1188,15 @@ namespace BXPPSCOM
                 }
                 catch (Exception ex)
                 {
+                    rpt.Close();
                     UnfoldExceptionTextAndLog(ex);
                     return "Print Error: " + ex.Message;
                 }
             }
             catch (Exception ex)
             {
+                if (rpt != null)
+                    rpt.Close();
                 throw new Exception(UnfoldExceptionTextAndLog(ex));
             }
         }
