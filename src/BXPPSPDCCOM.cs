@@ -605,11 +605,11 @@ namespace BXPPSCOM
                 }
                 else
                 {
-                    alloc = BXPPSCOM.BXPPSPDCCOM.ImportXMLStringToTableRow<BxPPSDataSet.ResourceAllocationRow>(allocRowDSet);
+                    alloc = ImportXMLStringToTableRow<BxPPSDataSet.ResourceAllocationRow>(allocRowDSet);
                 }
                 
                 // ProdOrderLine must not be empty
-                BxPPSDataSet.ProductionOrders_LinesRow prl = BXPPSCOM.BXPPSPDCCOM.ImportXMLStringToTableRow<BxPPSDataSet.ProductionOrders_LinesRow>(prodOrderLineForOperDSet);
+                BxPPSDataSet.ProductionOrders_LinesRow prl = ImportXMLStringToTableRow<BxPPSDataSet.ProductionOrders_LinesRow>(prodOrderLineForOperDSet);
 
                 BxPPSDataSet.PDCBookingRow row = BLLModule.PDCBookingInitializeDataRow(DBConnectionParams, alloc, prl);
                 
@@ -673,8 +673,8 @@ namespace BXPPSCOM
         {
             try
             {
-                BxPPSDataSet.PDCBookingRow pdcBooking = BXPPSCOM.BXPPSPDCCOM.ImportXMLStringToTableRow<BxPPSDataSet.PDCBookingRow>(pdcBookingRowXMLDSet);
-                BxPPSDataSet.ProductionOrders_LinesRow operation = BXPPSCOM.BXPPSPDCCOM.ImportXMLStringToTableRow<BxPPSDataSet.ProductionOrders_LinesRow>(prodOrderLineForOperationDSet);
+                BxPPSDataSet.PDCBookingRow pdcBooking = ImportXMLStringToTableRow<BxPPSDataSet.PDCBookingRow>(pdcBookingRowXMLDSet);
+                BxPPSDataSet.ProductionOrders_LinesRow operation = ImportXMLStringToTableRow<BxPPSDataSet.ProductionOrders_LinesRow>(prodOrderLineForOperationDSet);
                 BxPPSDataObjectSet.ProductionOrders_LinesObjectList productsList, materialsList;
                 BxPPSDataObjectSet.ProductionOrdersObjectList mainProduct;
                 
@@ -732,7 +732,7 @@ namespace BXPPSCOM
         {
             try
             {
-                BxPPSDataSet.PDCBookingRow pdcBooking = BXPPSCOM.BXPPSPDCCOM.ImportXMLStringToTableRow<BxPPSDataSet.PDCBookingRow>(bookingRowXML);
+                BxPPSDataSet.PDCBookingRow pdcBooking = ImportXMLStringToTableRow<BxPPSDataSet.PDCBookingRow>(bookingRowXML);
                 BxPPSDataSet.PDCSerialBatchDataTable pdcSerialBatch = ImportXMLStringToTable<BxPPSDataSet.PDCSerialBatchDataTable>(serialBatchTableXML);
                 BxPPSDataSet.PDCMaterialQuantitiesDataTable pdcMaterialQuantities = ImportXMLStringToTable<BxPPSDataSet.PDCMaterialQuantitiesDataTable>(materialQuantitiesTableXML);
                 BxPPSDataSet.PDCProductQuantitiesDataTable pdcProductQuantities = ImportXMLStringToTable<BxPPSDataSet.PDCProductQuantitiesDataTable>(productQuantitiesTableXML);
@@ -858,7 +858,7 @@ namespace BXPPSCOM
         {
             try
             {
-                BxPPSDataSet.PDCBookingRow pdcBooking = BXPPSCOM.BXPPSPDCCOM.ImportXMLStringToTableRow<BxPPSDataSet.PDCBookingRow>(pdcBookingRowXMLDSet);
+                BxPPSDataSet.PDCBookingRow pdcBooking = ImportXMLStringToTableRow<BxPPSDataSet.PDCBookingRow>(pdcBookingRowXMLDSet);
                 BxCoreUtility.SetRowStateAddedOrModified(pdcBooking, true);
 
                 return BLLModule.PDCBookingProcess(DBConnectionParams, pdcBooking, out message);
@@ -968,7 +968,7 @@ namespace BXPPSCOM
         {
             try
             {
-                BxPPSDataSet.PDCBookingRow lastBooking = BXPPSCOM.BXPPSPDCCOM.ImportXMLStringToTableRow<BxPPSDataSet.PDCBookingRow>(lastBookingRowXML);
+                BxPPSDataSet.PDCBookingRow lastBooking = ImportXMLStringToTableRow<BxPPSDataSet.PDCBookingRow>(lastBookingRowXML);
 
                 List<BxPPSDataSet.VVPDCPostingCodeEnum> allowedV = BLLModule.PostingCodesGetAllowed(DBConnectionParams,
                     BxCoreUtility.DoubleToDecimal(setupTimeInSeconds), BxCoreUtility.DoubleToDecimal(teardownTimeInSeconds), lastBooking);
