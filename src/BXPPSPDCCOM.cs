@@ -239,19 +239,19 @@ namespace BXPPSCOM
 
         protected T ImportXMLStringToTable<T>(String xmlDataSetModel) where T : DataTable {
 
-            // For example: if T is typeof(BxPricelistDataTable), tableName is "Pricelist"
-            const String ROW = "DataTable";
+            // For example: if T is typeof(PDCBookingDataTable), tableName is "PDCBooking"
+            const String TABLE = "DataTable";
             String typeName = typeof(T).Name;
-            if (!typeName.EndsWith(ROW))
+            if (!typeName.EndsWith(TABLE))
                 throw new Exception("Bad row type: " + typeof(T).Name);
             
-            String tableName = typeName.Substring(0, typeName.Length - ROW.Length);
+            String tableName = typeName.Substring(0, typeName.Length - TABLE.Length);
             return (T)ImportXMLStringToTable(xmlDataSetModel, tableName);            
         }
 
         public static TR ImportXMLStringToTableRow<TR>(String xmlDataSetModel) where TR : DataRow
         {
-            // For example: if TR is typeof(BxPricelistRow), tableName is "Pricelist"
+            // For example: if TR is typeof(PDCBookingRow), tableName is "PDCBooking"
             const String ROW = "Row";
             String typeName = typeof(TR).Name;
             if (!typeName.EndsWith(ROW))
@@ -512,11 +512,9 @@ namespace BXPPSCOM
         {
             try
             {
-                List<String> operationIDsCheckedOk = new List<string>(operationIDsToExclude);
+                List<String> operationIDsToExcludeV = new List<string>(operationIDsToExclude);
 
-                int startOrBreak = BLLModule.PDCBookingsBreakActiveForEmployeeID(DBConnectionParams, employeeID, operationIDsCheckedOk);
-
-                return startOrBreak;
+                return BLLModule.PDCBookingsBreakActiveForEmployeeID(DBConnectionParams, employeeID, operationIDsToExcludeV);
             }
             catch (Exception ex)
             {
@@ -1047,14 +1045,14 @@ namespace BXPPSCOM
                 rpt.PrintOptions.PaperOrientation = CrystalDecisions.Shared.PaperOrientation.Portrait;
 
                 // Set paramters to connection
-                String dbUser = this.DBConnectionParams.Server;
+                String dbServer = this.DBConnectionParams.Server;
                 String database = this.DBConnectionParams.CompanyDB;
 
                 foreach (CrystalDecisions.CrystalReports.Engine.Table table in rpt.Database.Tables)
                 {
                     if (table.LogOnInfo.ConnectionInfo.UserID != null)
                     {
-                        table.LogOnInfo.ConnectionInfo.ServerName = dbUser;
+                        table.LogOnInfo.ConnectionInfo.ServerName = dbServer;
                         table.LogOnInfo.ConnectionInfo.DatabaseName = database;
                     }
                 }
@@ -1149,14 +1147,14 @@ namespace BXPPSCOM
                 rpt.PrintOptions.PaperOrientation = CrystalDecisions.Shared.PaperOrientation.Portrait;
 
                 // Set paramters to connection
-                String dbUser = this.DBConnectionParams.Server;
+                String dbServer = this.DBConnectionParams.Server;
                 String database = this.DBConnectionParams.CompanyDB;
 
                 foreach (CrystalDecisions.CrystalReports.Engine.Table table in rpt.Database.Tables)
                 {
                     if (table.LogOnInfo.ConnectionInfo.UserID != null)
                     {
-                        table.LogOnInfo.ConnectionInfo.ServerName = dbUser;
+                        table.LogOnInfo.ConnectionInfo.ServerName = dbServer;
                         table.LogOnInfo.ConnectionInfo.DatabaseName = database;
                     }
                 }
