@@ -1279,8 +1279,7 @@ namespace BXPPSCOM
                 BLLModule.ManufacturingOperationParametersLoadTransientFields(DBConnectionParams, param);
 
                 // To model and string
-                String res = TableToModelDataSetXMLString(param);
-                return res;
+                return TableToModelDataSetXMLString(param);
 
             }
             catch (Exception ex)
@@ -1307,8 +1306,7 @@ namespace BXPPSCOM
                 BLLModule.ProdOrderOperationParametersLoadTransientFields(DBConnectionParams, res);
 
                 // To model and string
-                String xml = TableToModelDataSetXMLString(res);
-                return xml;
+                return TableToModelDataSetXMLString(res);
 
             }
             catch (Exception ex)
@@ -1390,8 +1388,7 @@ namespace BXPPSCOM
             try
             {
                 BxPPSDataSet.OperationParameterTypesDataTable dtable = BLLModule.OperationParameterTypesQueryAll(DBConnectionParams);
-                String res = TableToModelDataSetXMLString(dtable);
-                return res;
+                return TableToModelDataSetXMLString(dtable);
             }
             catch (Exception ex)
             {
