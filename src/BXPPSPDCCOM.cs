@@ -153,9 +153,6 @@ namespace BXPPSCOM
         }
 
 
-
-
-
         /// <summary>
         /// Returns xml for a dataset which is a datamodel without any foreign keys and everything is a string.
         /// Model must be updated for each new new or changed table.
@@ -272,14 +269,6 @@ namespace BXPPSCOM
 
             return (TR)dtable.Rows[0];
         }
-
-
-
-
-
-
-
-
 
 
         public String PDCBookingCreate(String pdcBookingRowsAndTables)
@@ -620,9 +609,6 @@ namespace BXPPSCOM
         }
 
 
-
-
-
         public String ProductionOrdersQueryByDocEntries(int[] docEntries)
         {
             try
@@ -657,13 +643,6 @@ namespace BXPPSCOM
                 throw new Exception(UnfoldExceptionTextAndLog(ex));
             }
         }
-
-
-
-
-
-
-
 
 
         public void BookingGetRequiredMaterialsAndProducts(String pdcBookingRowXMLDSet, String prodOrderLineForOperationDSet, 
@@ -850,8 +829,6 @@ namespace BXPPSCOM
         }
 
 
-
-
         public Boolean PDCBookingProcess(String pdcBookingRowXMLDSet, out String message)
         {
             try
@@ -880,8 +857,6 @@ namespace BXPPSCOM
                 throw new Exception(UnfoldExceptionTextAndLog(ex));
             }
         }
-
-
 
 
         public String PDCBookingGetLastForWorkCenterAndEmployee(String workCenterCode, String prodOrderOperationID, int employeeID)
@@ -1198,8 +1173,6 @@ namespace BXPPSCOM
                 throw new Exception(UnfoldExceptionTextAndLog(ex));
             }
         }
-
-
 
 
         protected static String theStaticIDTest = null;
@@ -1560,30 +1533,6 @@ namespace BXPPSCOM
         }
 
 
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
         ////
         //// ILicenseSet (Dataset)
         ////
@@ -1835,19 +1784,6 @@ namespace BXPPSCOM
         /* Terminals - END */
 
 
-
-
-
-
-
-
-
-
-
-
-
-
-
         public ILicenseTerminalsArray LicensingGetTerminalList()
         {
             return LicensingGetTerminalListStatic(false);
@@ -1866,17 +1802,6 @@ namespace BXPPSCOM
 
             return new LicenseTerminalsArray(res);
         }
-
-
-
-
-
-
-
-
-
-
-
 
 
         public interface ISimpleArray
